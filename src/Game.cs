@@ -559,8 +559,7 @@ public class Game : MonoBehaviour
     void OnApplicationQuit()
     {
         PlayerPrefs.SetInt("sv", Save.score);
-        // Stores one entry per build scene except the last; enteredLvls has to hold at least that
-        // many entries or this throws.
+        // Stores one entry per build scene except the last.
         for (int i = 0; i < SceneManager.sceneCountInBuildSettings-1; i++)
         {
             PlayerPrefs.SetInt("lvl" + i, Save.enteredLvls[i]);

@@ -24,12 +24,25 @@ public static class Save
     public static bool gameStarted = true;
     public static int[] enteredLvls;
 
+    /// <summary>
+    /// Carries the saved score and level entries on from the last quit.
+    /// </summary>
+    static Save()
+    {
+        score = PlayerPrefs.GetInt("sv");
+        enteredLvls = new int[SceneManager.sceneCountInBuildSettings - 1];
+        for (int i = 0; i < enteredLvls.Length; i++)
+        {
+            enteredLvls[i] = PlayerPrefs.GetInt("lvl" + i);
+        }
+    }
+
     public static void data(int score)
     {
         Save.score = score;
     }
     /// <summary>
-    /// Stores num at index i; enteredLvls must be assigned first or this throws.
+    /// Stores num at index i.
     /// </summary>
     public static void data(int num, int i)
     {

@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -111,5 +113,31 @@ public class GameTests
         Assert.StartsWith("score=50 ", next.Status());
         next.Play("1part (6) vert 10");
         Assert.Equal(60, Save.score);
+    }
+
+    [Fact]
+    public void ProgressIsSavedOnQuitAndCarriedToTheNextStart()
+    {
+        string folder = Directory.CreateTempSubdirectory().FullName;
+        Assert.EndsWith("saved sv=126 lvl0=0 lvl1=7", Start(folder, "kick 10\nheadpart earth 18.7\nlevel 1 7\n"));
+        string next = Start(folder, "");
+        Assert.StartsWith("score=126 ", next);
+        Assert.EndsWith("saved sv=126 lvl0=0 lvl1=7", next);
+    }
+
+    static string Start(string folder, string input)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", typeof(RagdollScene).Assembly.Location);
+        start.WorkingDirectory = folder;
+        start.RedirectStandardInput = true;
+        start.RedirectStandardOutput = true;
+        using (Process example = Process.Start(start))
+        {
+            example.StandardInput.Write(input);
+            example.StandardInput.Close();
+            string output = example.StandardOutput.ReadToEnd().Trim();
+            example.WaitForExit();
+            return output;
+        }
     }
 }
