@@ -150,12 +150,10 @@ public class Game : MonoBehaviour
                         }
                     }
                     
-                    // Assumes the root has at least 13 children; fewer would throw. The rb field
-                    // is overwritten here with each child's body, so after this loop it no longer
-                    // points at this part's own Rigidbody2D until Start runs again.
+                    // Assumes the root has at least 13 children; fewer would throw.
                     for (int i = 0; i < 13; i++)
                     {
-                        rb = part.gameObject.transform.GetChild(i).GetComponent<Rigidbody2D>();
+                        Rigidbody2D rb = part.gameObject.transform.GetChild(i).GetComponent<Rigidbody2D>();
                         switch (part.gameObject.transform.GetChild(i).name)
                         {
                             // Every child gets a sprite for one second, but only the children

@@ -97,6 +97,12 @@ public class GameTests
     }
 
     [Fact]
+    public void AfterAFractureHitTheLimbScoresFromItsOwnSpeed()
+    {
+        Assert.StartsWith("score=146 fractures=1 bruises=2 ", Play("kick 0", "headpart earth 18.7", "headpart earth 10"));
+    }
+
+    [Fact]
     public void RunEndsWhileTheKickedBodyStands()
     {
         Assert.Contains("ended=False", scene.Status());
