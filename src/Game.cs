@@ -17,6 +17,11 @@ public class Game : MonoBehaviour
     /// </summary>
     private float slowTime = 1f;
     /// <summary>
+    /// How many slow-motions all limbs have started, so that a stay coroutine knows whether it is
+    /// the newest.
+    /// </summary>
+    private static int slowCount;
+    /// <summary>
     /// Speed at or above which hitting earth or thorns detaches this limb by disabling its hinge
     /// joint.
     /// </summary>
@@ -133,12 +138,16 @@ public class Game : MonoBehaviour
             if(col.gameObject.tag == "earth" || col.gameObject.tag == "vert")
             {
                 slowTime = 1f;
-                // At 15 or more the hit also slows time to half speed, starts a zoom-in step and
-                // shows fracture sprites on the whole ragdoll.
+                // At 15 or more the hit also slows time to half speed, unless a stronger 0.1
+                // slow-motion is running, starts a zoom-in step and shows fracture sprites on the
+                // whole ragdoll.
                 if (velocity >= 15f)
                 {
-                    Time.timeScale = 0.5f;
-                    StartCoroutine("stay");
+                    if (Time.timeScale > 0.1f)
+                    {
+                        Time.timeScale = 0.5f;
+                        StartCoroutine("stay");
+                    }
                     if(camsizedf == false)
                     {
                         Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, 4f, 3 * Time.deltaTime);
@@ -465,8 +474,11 @@ public class Game : MonoBehaviour
                 slowTime = 1f;
                 if (velocity >= 15f)
                 {
-                    Time.timeScale = 0.5f;
-                    StartCoroutine("stay");
+                    if (Time.timeScale > 0.1f)
+                    {
+                        Time.timeScale = 0.5f;
+                        StartCoroutine("stay");
+                    }
                     if (camsizedf == false)
                     {
                         Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, 4f, 3 * Time.deltaTime);
@@ -570,10 +582,13 @@ public class Game : MonoBehaviour
     /// </summary>
     IEnumerator stay()
     {
-        // Whichever coroutine finishes first sets normal speed again, even if a later hit started
-        // a new slow-motion.
+        // Only the newest slow-motion, on any limb, sets normal speed again when it ends.
+        int slow = ++slowCount;
         yield return new WaitForSeconds(slowTime);
-        Time.timeScale = 1.0f;
-        StopCoroutine("stay");
+        if (slow == slowCount)
+        {
+            Time.timeScale = 1.0f;
+            StopCoroutine("stay");
+        }
     }
 }

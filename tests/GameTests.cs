@@ -79,8 +79,10 @@ public class GameTests
     [Fact]
     public void DismemberHitDetachesTheLimbAndTheHeadEmits()
     {
-        Assert.Contains("detached=1 shown=1 emission=0", Play("headpart earth 40"));
-        Assert.Contains("detached=1 shown=1 emission=148", Play("wait 0.02"));
+        Assert.Contains("timeScale=0.1 camera=7.76 ended=False red=1 plain=12 detached=1 shown=1 emission=0", Play("headpart earth 40"));
+        Assert.Contains("timeScale=0.1 camera=7.76 ended=False red=1 plain=12 detached=1 shown=1 emission=149.6", Play("wait 0.02"));
+        Assert.Contains("timeScale=0.1 ", Play("wait 19.9"));
+        Assert.Contains("timeScale=1 ", Play("wait 0.2"));
     }
 
     [Fact]
