@@ -40,7 +40,7 @@ public class Game : MonoBehaviour
     public GameObject go;
     private GameObject score;
 
-    private bool camsizedf;
+    private bool camZoomed;
 
     public float startBoneTime;
     public float endBoneTime = 4f;
@@ -70,12 +70,12 @@ public class Game : MonoBehaviour
 
         // While the zoom flag is set or the part rests on the ground, the camera eases back out
         // toward size 8; the flag clears near 7.8 because the lerp only approaches 8.
-        if(camsizedf || colstay)
+        if(camZoomed || colstay)
         {
             Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, 8.0f, 5 * Time.deltaTime);
             if(Camera.main.orthographicSize >= 7.8f)
             {
-                camsizedf = false;
+                camZoomed = false;
             }
         }
 
@@ -119,9 +119,9 @@ public class Game : MonoBehaviour
                 
                 // Runs after the hinge is disabled, so hj.enabled is false here and this branch
                 // never sets the flag.
-                if (camsizedf == false && hj.enabled && Camera.main.orthographicSize <= 2.2f)
+                if (camZoomed == false && hj.enabled && Camera.main.orthographicSize <= 2.2f)
                 {
-                    camsizedf = true;
+                    camZoomed = true;
                 }
                 // The go object is shown for every part except the body.
                 if (isBody == false)
@@ -148,14 +148,14 @@ public class Game : MonoBehaviour
                         Time.timeScale = 0.5f;
                         StartCoroutine("stay");
                     }
-                    if(camsizedf == false)
+                    if(camZoomed == false)
                     {
                         Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, 4f, 3 * Time.deltaTime);
                         // One lerp step rarely reaches 4.2, so the zoom flag is usually set only
                         // after several hard hits.
                         if (Camera.main.orthographicSize <= 4.2f)
                         {
-                            camsizedf = true;
+                            camZoomed = true;
                         }
                     }
                     
@@ -479,12 +479,12 @@ public class Game : MonoBehaviour
                         Time.timeScale = 0.5f;
                         StartCoroutine("stay");
                     }
-                    if (camsizedf == false)
+                    if (camZoomed == false)
                     {
                         Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, 4f, 3 * Time.deltaTime);
                         if (Camera.main.orthographicSize <= 4.2f)
                         {
-                            camsizedf = true;
+                            camZoomed = true;
                         }
                     }
                     // Example: a leg hitting thorns at speed 20 gets 20 * 25 = 500 fracture points
