@@ -196,19 +196,19 @@ public class Game : MonoBehaviour
                                     // attached.
                                     if(rb.gameObject.transform.GetChildCount() == 1)
                                     {
-                                        GameObject backss;
+                                        GameObject back;
                                         if (isBody)
                                         {
-                                            backss = Resources.Load("redBack") as GameObject;
+                                            back = Resources.Load("redBack") as GameObject;
                                             ScoreStatic.score.scoreInt += (int)velocity * 2;
                                             ScoreStatic.score.perelom += 1;
                                         }
                                         else
                                         {
-                                            backss = Resources.Load("back") as GameObject;
+                                            back = Resources.Load("back") as GameObject;
                                         }
 
-                                        GameObject backs = Instantiate(backss, rb.gameObject.transform.position, Quaternion.identity) as GameObject;
+                                        GameObject backs = Instantiate(back, rb.gameObject.transform.position, Quaternion.identity) as GameObject;
                                         backs.gameObject.transform.parent = rb.gameObject.transform;
                                         backs.gameObject.GetComponent<Transform>().localRotation = Quaternion.Euler(0f, 0f, 0f);
                                         backs.gameObject.GetComponent<Transform>().localScale = new Vector3(1f, 1f, 1);
@@ -218,18 +218,18 @@ public class Game : MonoBehaviour
                                 }
                             case "bodypart (1)":
                                 {
-                                    GameObject backss;
+                                    GameObject back;
                                     if (isBody)
                                     {
-                                        backss = Resources.Load("redBack") as GameObject;
+                                        back = Resources.Load("redBack") as GameObject;
                                         ScoreStatic.score.scoreInt += (int)velocity * 2;
                                         ScoreStatic.score.perelom += 1;
                                     }
                                     else
                                     {
-                                        backss = Resources.Load("back") as GameObject;
+                                        back = Resources.Load("back") as GameObject;
                                     }
-                                    GameObject backs = Instantiate(backss, rb.gameObject.transform.position, Quaternion.identity) as GameObject;
+                                    GameObject backs = Instantiate(back, rb.gameObject.transform.position, Quaternion.identity) as GameObject;
                                     backs.gameObject.transform.parent = rb.gameObject.transform;
                                     backs.gameObject.GetComponent<Transform>().localRotation = Quaternion.Euler(0f, 0f, 0f);
                                     backs.gameObject.GetComponent<Transform>().localScale = new Vector3(1f, 1f, 1);
